@@ -1,0 +1,201 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.ServiceProcess;
+using System.Threading;
+using CustomerBalanceSync;
+using ErrorFormatting;
+using Localization;
+using NLog;
+
+namespace Cliente_Saldo
+{
+    /// <summary>
+    /// Windows service whose worker thread connects, checks the database version, then synchronizes
+    /// periodically.
+    /// </summary>
+    public class IntegracaoService : ServiceBase
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public IntegracaoService()
+        {
+            components = null;
+            InitializeComponent();
+            stopping = false;
+            synchronizer = new BalanceSynchronizer();
+            // The thread is created once. Starting it a second time throws, and that is caught and
+            // logged in OnStart.
+            workerThread = new Thread(executarIntegracaoDorrinex);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void OnStart(string[] args)
+        {
+            logger.Info(StringTable.Get(2988));
+            try
+            {
+                PathConfig.AppPaths.SetStopRequested(false);
+                if (workerThread != null)
+                {
+                    workerThread.Start();
+                    // Polls every 100 ms until the worker reports Running, logging on each poll.
+                    while (workerThread.ThreadState != ThreadState.Running)
+                    {
+                        logger.Info(string.Format(StringTable.Get(3026), ServiceName));
+                        Thread.Sleep(100);
+                    }
+
+                    logger.Info(string.Format(StringTable.Get(3092), ServiceName));
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void OnStop()
+        {
+            try
+            {
+                // Only sets flags. The worker reads stopping between sleeps, so it can take up to
+                // one three-hour wait to notice.
+                PathConfig.AppPaths.SetStopRequested(true);
+                logger.Info(string.Format(StringTable.Get(3166), ServiceName));
+                stopping = true;
+                logger.Info(string.Format(StringTable.Get(3232), ServiceName));
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void executarIntegracaoDorrinex()
+        {
+            // flag keeps retrying, flag2 marks connected, flag3 marks version accepted, num counts
+            // attempts.
+            var flag = true;
+            var flag2 = true;
+            var flag3 = false;
+            var num = 0;
+            // Retries without limit. A stop request does not end this loop.
+            while (flag)
+            {
+                num++;
+                try
+                {
+                    ConexaoNqgSql.CriarConexao();
+                    ConexaoNqgSql.Ativa_Testar_Conexao();
+                    flag = false;
+                    flag2 = true;
+                    logger.Info(StringTable.Get(3302));
+                }
+                catch
+                {
+                    // 120 × 1000 ms = 2 minutes between attempts, logged with the attempt number.
+                    for (var i = 0; i < 120; i++)
+                    {
+                        Thread.Sleep(1000);
+                    }
+
+                    logger.Error(StringTable.Get(3382) + num);
+                    flag = true;
+                    flag2 = false;
+                }
+            }
+
+            // The version check runs only after a successful connection. If it throws, flag3 stays
+            // false.
+            if (flag2)
+            {
+                try
+                {
+                    var dados = new Dados();
+                    flag3 = dados.CheckDatabaseVersion();
+                }
+                catch (Exception ex)
+                {
+                    logger.Error(CommonExtensions.AppendExceptionDetails(ex, StringTable.Get(3460)));
+                }
+            }
+
+            if (flag3)
+            {
+                logger.Info(StringTable.Get(3530));
+                stopping = false;
+            }
+            else
+            {
+                logger.Info(StringTable.Get(3602));
+                // A rejected or unchecked version sets stopping, so the sync loop never runs.
+                stopping = true;
+            }
+
+            if (workerThread != null)
+            {
+                while (!stopping)
+                {
+                    logger.Info(StringTable.Get(3682));
+                    // A new sync is not started while the previous one is still running.
+                    // SyncAllAsync is not awaited, so the catch only sees exceptions thrown before
+                    // it returns.
+                    if (!synchronizer.IsSyncing)
+                    {
+                        try
+                        {
+                            synchronizer.SyncAllAsync();
+                        }
+                        catch (Exception ex2)
+                        {
+                            logger.Error(CommonExtensions.AppendExceptionDetails(ex2, StringTable.Get(3764)));
+                        }
+                    }
+
+                    logger.Info(StringTable.Get(3830));
+                    // 10,800,000 ms = 3 hours between sync runs.
+                    Thread.Sleep(10800000);
+                }
+
+                if (stopping)
+                {
+                    logger.Info(StringTable.Get(3918));
+                    Thread.CurrentThread.Suspend();
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitializeComponent()
+        {
+            serviceController = new ServiceController();
+            serviceController.ServiceName = StringTable.Get(3968);
+            ServiceName = StringTable.Get(4028);
+        }
+
+        private static Logger logger = LogManager.GetCurrentClassLogger();
+
+        private Thread workerThread;
+
+        private bool stopping;
+
+        private BalanceSynchronizer synchronizer;
+
+        private IContainer components;
+
+        private ServiceController serviceController;
+    }
+}
