@@ -130,7 +130,7 @@ namespace ClienteSaldoLauncher
                     try
                     {
                         Cliente_Saldo.Dados dados = new Cliente_Saldo.Dados();
-                        if (dados.PCAV5LbyY())
+                        if (dados.CheckDatabaseVersion())
                         {
                             communicationOk = true;
                             logger.Info("Conexão ok");

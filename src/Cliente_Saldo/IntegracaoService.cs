@@ -142,7 +142,7 @@ namespace Cliente_Saldo
                     // A new sync is not started while the previous one is still running.
                     // SyncAllAsync is not awaited, so the catch only sees exceptions thrown before
                     // it returns.
-                    if (!synchronizer.IsSyncing)
+                    if (!synchronizer.isRunning)
                     {
                         try
                         {
@@ -181,8 +181,8 @@ namespace Cliente_Saldo
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
-            serviceController = new ServiceController();
-            serviceController.ServiceName = StringTable.Get(3968);
+            // The name goes through the constructor: under Mono the ServiceName setter throws.
+            serviceController = new ServiceController(StringTable.Get(3968));
             ServiceName = StringTable.Get(4028);
         }
 

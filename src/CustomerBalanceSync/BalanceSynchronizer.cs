@@ -166,20 +166,9 @@ namespace CustomerBalanceSync
                 // Separar em um "JObject" apenas o que o "Content" retornou.
                 JObject newJObjResult2 = JsonConvert.DeserializeObject<JObject>(webResult2);
 
-                // Pega o valor de "message" do retorno.
-                String message = newJObjResult2["message"].ToString();
-
-                // Verifica dentro do Json se esta como SUCCESS, isto indica que o 'TOKEN' é valido e trouxe o 
-                // dado do cliente do provedor.
-                if (message.ToUpper() == "SUCCESS")
+                // Pega o STATUS do cliente que existe no provedor, seja o "message" do retorno SUCCESS
+                // (o 'TOKEN' é valido e trouxe o dado do cliente do provedor) ou outro.
                 {
-                    // Pega o STATUS do cliente que existe no provedor.
-                    this.customerStatus = newJObjResult2["status"].ToString();
-                    logger.Info("Resultado do status do cliente: " + this.customerStatus);
-                }
-                else
-                {
-                    // Neste caso (diferente de 'SUCCESS'), também pega o status do retorno.
                     string returnedStatus = newJObjResult2["status"].ToString();
                     this.customerStatus = returnedStatus;
                     logger.Info("Resultado do status do cliente: " + returnedStatus);
@@ -272,7 +261,7 @@ namespace CustomerBalanceSync
             using (HttpClient httpClient = new HttpClient())
             {
                 // 2. Adiciona a URL que será requerida
-                httpClient.BaseAddress = new Uri("https://api.provider.example/api/v2/");
+                httpClient.BaseAddress = new Uri(Cliente_Saldo.Properties.Settings.Default.UrlProvedor);
                 // BaseAddress ends in a slash, so this relative path is appended after v2. A
                 // leading slash would replace the whole path.
                 string uriBase = "TOKEN_REQUEST_PATH";
@@ -304,7 +293,7 @@ namespace CustomerBalanceSync
             using (HttpClient httpClient = new HttpClient())
             {
                 // 2. Adiciona a URL que será requerida
-                httpClient.BaseAddress = new Uri("https://api.provider.example/api/v2/");
+                httpClient.BaseAddress = new Uri(Cliente_Saldo.Properties.Settings.Default.UrlProvedor);
                 string uriBase = "group/clients/request";
 
                 // 3. Monta o dicionario a ser usado na requisição, isto são (PARAMETROS NECESSARIOS)

@@ -12,5 +12,14 @@ namespace Cliente_Saldo.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.provider.example/api/v2/")]
+        public string UrlProvedor {
+            get {
+                return ((string)(this["UrlProvedor"]));
+            }
+        }
     }
 }
