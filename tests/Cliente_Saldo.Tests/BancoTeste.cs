@@ -24,13 +24,14 @@ namespace Cliente_Saldo.Tests
             PathConfig.AppPaths.SetStopRequested(false);
         }
 
-        internal static void Executar(string sql)
+        internal static void Executar(string sql, string valor = null)
         {
             using (var conexao = new NpgsqlConnection(ConnectionString))
             {
                 conexao.Open();
                 using (var comando = new NpgsqlCommand(sql, conexao))
                 {
+                    comando.Parameters.AddWithValue("valor", (object)valor ?? System.DBNull.Value);
                     comando.ExecuteNonQuery();
                 }
             }

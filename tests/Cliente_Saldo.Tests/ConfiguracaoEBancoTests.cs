@@ -47,7 +47,7 @@ namespace Cliente_Saldo.Tests
             BancoTeste.CarregarConfiguracoes();
             try
             {
-                BancoTeste.Executar("UPDATE versao_banco SET versao = '" + versao + "'");
+                BancoTeste.Executar("UPDATE versao_banco SET versao = @valor", versao);
 
                 Assert.Equal(aceito, new Dados().CheckDatabaseVersion());
             }
