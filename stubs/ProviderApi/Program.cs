@@ -6,7 +6,6 @@
 // recebe NOT_FOUND e um token não emitido aqui recebe ERRO.
 // Uso: dotnet run --project stubs/ProviderApi -- [porta=5080] [arquivo=clientes.txt]
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
@@ -27,7 +26,7 @@ foreach (var linha in File.ReadAllLines(arquivo))
     }
 }
 
-var tokensEmitidos = new ConcurrentDictionary<string, bool>();
+var tokensEmitidos = new HashSet<string>();
 var listener = new HttpListener();
 listener.Prefixes.Add("http://127.0.0.1:" + porta + "/");
 listener.Start();
@@ -48,14 +47,14 @@ while (true)
     if (contexto.Request.HttpMethod == "POST" && caminho == "/api/v2/TOKEN_REQUEST_PATH")
     {
         var token = Guid.NewGuid().ToString("N");
-        tokensEmitidos[token] = true;
+        tokensEmitidos.Add(token);
         resposta = new { accessToken = token };
     }
     else if (contexto.Request.HttpMethod == "POST" && caminho == "/api/v2/group/clients/request")
     {
         var token = campos["token"];
         var cpfCnpj = campos["cpf_cnpj"] ?? "";
-        if (token == null || !tokensEmitidos.ContainsKey(token))
+        if (token == null || !tokensEmitidos.Contains(token))
         {
             resposta = new { message = "INVALID_TOKEN", status = "ERRO: token invalido" };
         }
