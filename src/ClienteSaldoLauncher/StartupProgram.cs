@@ -179,6 +179,8 @@ namespace ClienteSaldoLauncher
                             break;
 
                     }
+                    // The process ends here, so a parent waiting on "install" goes on.
+                    return;
 
                 }
                 else if (communicationOk == true)
@@ -206,10 +208,8 @@ namespace ClienteSaldoLauncher
                             logger.Info(" Entrando na modo de instalação ");
                             string executablePath = Application.ExecutablePath;
                             // The child process repeats every startup check before it handles
-                            // "install". Process.Start does not wait for it, so the 5000 ms pause
-                            // gives it time before the service is looked up again.
-                            System.Diagnostics.Process.Start(executablePath, "install");
-                            System.Threading.Thread.Sleep(5000);
+                            // "install". The service is looked up again only after it exits.
+                            System.Diagnostics.Process.Start(executablePath, "install").WaitForExit();
                         }
                         if (Cliente_Saldo.ServicosWin.Servico_Existe(serviceName))
                         {
@@ -261,8 +261,10 @@ namespace ClienteSaldoLauncher
                         new Cliente_Saldo.IntegracaoService()
                     };
                 // This blocks while the service runs. Startup checks in this mode stop at the
-                // settings load; the connection is not tested here.
+                // settings load; the connection is not tested here. Once the service stops, the
+                // process ends.
                 ServiceBase.Run(servicesToRun);
+                return;
             }
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }

@@ -38,8 +38,9 @@ namespace Cliente_Saldo
                 if (workerThread != null)
                 {
                     workerThread.Start();
-                    // Polls every 100 ms until the worker reports Running, logging on each poll.
-                    while (workerThread.ThreadState != ThreadState.Running)
+                    // Polls every 100 ms while the worker has not started, logging on each poll.
+                    // A worker that is already sleeping or has ended counts as started.
+                    while ((workerThread.ThreadState & ThreadState.Unstarted) != 0)
                     {
                         logger.Info(string.Format(StringTable.Get(3026), ServiceName));
                         Thread.Sleep(100);
@@ -59,8 +60,8 @@ namespace Cliente_Saldo
         {
             try
             {
-                // Only sets flags. The worker reads stopping between sleeps, so it can take up to
-                // one three-hour wait to notice.
+                // Only sets flags. The worker reads stopping every second while it waits, so it ends
+                // within about a second, or after the sync or connection attempt in progress.
                 PathConfig.AppPaths.SetStopRequested(true);
                 logger.Info(string.Format(StringTable.Get(3166), ServiceName));
                 stopping = true;
@@ -81,8 +82,8 @@ namespace Cliente_Saldo
             var flag2 = true;
             var flag3 = false;
             var num = 0;
-            // Retries without limit. A stop request does not end this loop.
-            while (flag)
+            // Retries without limit until a stop request.
+            while (flag && !stopping)
             {
                 num++;
                 try
@@ -95,8 +96,9 @@ namespace Cliente_Saldo
                 }
                 catch
                 {
-                    // 120 × 1000 ms = 2 minutes between attempts, logged with the attempt number.
-                    for (var i = 0; i < 120; i++)
+                    // 120 × 1000 ms = 2 minutes between attempts, logged with the attempt number. A
+                    // stop ends the wait.
+                    for (var i = 0; i < 120 && !stopping; i++)
                     {
                         Thread.Sleep(1000);
                     }
@@ -125,7 +127,8 @@ namespace Cliente_Saldo
             if (flag3)
             {
                 logger.Info(StringTable.Get(3530));
-                stopping = false;
+                // A stop requested during the connection or version check is kept.
+                stopping = PathConfig.AppPaths.IsStopRequested();
             }
             else
             {
@@ -155,14 +158,17 @@ namespace Cliente_Saldo
                     }
 
                     logger.Info(StringTable.Get(3830));
-                    // 10,800,000 ms = 3 hours between sync runs.
-                    Thread.Sleep(10800000);
+                    // 10,800 × 1000 ms = 3 hours between sync runs. A stop ends the wait.
+                    for (var i = 0; i < 10800 && !stopping; i++)
+                    {
+                        Thread.Sleep(1000);
+                    }
                 }
 
                 if (stopping)
                 {
+                    // The thread then ends, so it does not hold the process open.
                     logger.Info(StringTable.Get(3918));
-                    Thread.CurrentThread.Suspend();
                 }
             }
         }

@@ -51,17 +51,29 @@ namespace CustomerBalanceSync
             var stopwatch = new Stopwatch();
             stopwatch.Start();
             // Set before loading customers so an overlapping call returns at the check above. It
-            // is cleared only after the loop and the connection close.
+            // is cleared after the loop and the connection close, or when loading fails.
             isRunning = true;
             logger.Info("Inicio da sincronização (Clientes que necessitam de consulta de status)");
             logger.Info("Obtendo do banco clientes a serem sincronizados...");
-            customers = dados.LoadClients();
+            try
+            {
+                customers = dados.LoadClients();
 
 
-            logger.Info("-> Total obtido: " + customers.Count);
+                logger.Info("-> Total obtido: " + customers.Count);
 
-            dados.TestConnection();
+                dados.TestConnection();
+            }
+            catch
+            {
+                // Without this, isRunning would stay set and every later call would return at once.
+                dados.CloseConnection();
+                isRunning = false;
+                throw;
+            }
 
+            // Failed attempts in a row on the current customer.
+            int tentativas = 0;
             for (int i = 0; i < customers.Count; i++)
             {
                 // Checked before every attempt, retries included, so a stop takes effect after the
@@ -75,6 +87,7 @@ namespace CustomerBalanceSync
                 // CheckCustomerStatusAsync reads this field, so it must be assigned before that
                 // call.
                 currentCustomer = customers[i];
+                int posicao = i;
 
                 // Such entries are skipped without a retry.
                 if (currentCustomer == null || currentCustomer.cnpj_cpf.IsBlank())
@@ -94,8 +107,7 @@ namespace CustomerBalanceSync
                     {
                         logger.Error("Erro ao obter Token do servidor do DorriNex. Verifique o Login e Senha do cliente em cliente_provedor");
                         // Decrementing i cancels the loop's i++, so the same customer is tried
-                        // again on the next pass, with a new token request. Repeated failures end
-                        // only through the stop request checked at the top.
+                        // again on the next pass, with a new token request, up to three attempts.
                         i--;
                     }
                     else if (retToken.ToUpper().Contains("ERRO"))
@@ -111,6 +123,15 @@ namespace CustomerBalanceSync
                     logger.Info("Token não contem valor valido");
                     accessToken = "";
                     i--;
+                }
+
+                // After the third failed attempt in a row the customer is left for the next run.
+                tentativas = i < posicao ? tentativas + 1 : 0;
+                if (tentativas == 3)
+                {
+                    logger.Error("Status do cliente " + currentCustomer.codigo + " não obtido após 3 tentativas");
+                    tentativas = 0;
+                    i++;
                 }
 
                 // Ten sleeps of 100 ms block the thread for about one second after every attempt,
@@ -215,7 +236,7 @@ namespace CustomerBalanceSync
                         currentCustomer.situacao_provedor = false;
                         try
                         {
-                            if (currentCustomer.id_classe_cliente.IsBlank()) //Não atualiza status de clientes da classe sem conexão
+                            if (currentCustomer.id_classe_cliente == "-1") //Não atualiza status de clientes da classe sem conexão
                             {
                                 logger.Info("Status do cliente não atualizado, pertence a uma classe sem conexão");
                             }

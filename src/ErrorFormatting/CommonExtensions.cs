@@ -157,8 +157,10 @@ namespace ErrorFormatting
                         if(control.Name=="ConfiguraModalWindowForm") {
                             // Break right after Remove, because continuing to enumerate a
                             // collection changed during foreach throws. Only one overlay panel is
-                            // removed per call, so each show needs its own hide.
+                            // removed per call, so each show needs its own hide. The panel and its
+                            // background bitmap are released with it.
                             form.Controls.Remove(control);
+                            control.BackgroundImage.Dispose();control.Dispose();
                             break;
                         }
                     }
@@ -455,7 +457,7 @@ namespace ErrorFormatting
                 int scrollBarWidth=comboBox.Items.Count>comboBox.MaxDropDownItems? System.Windows.Forms.SystemInformation.VerticalScrollBarWidth:0;
                 int width=comboBox.DropDownWidth;
 
-                foreach(object item in comboBox.Items) {
+                using(graphics) foreach(object item in comboBox.Items) {
                     var text=item.ToString();
                     itemWidth=graphics.MeasureString(text,font).Width+scrollBarWidth;
                     if(width<itemWidth) {
@@ -503,8 +505,8 @@ namespace ErrorFormatting
             if(!char.IsNumber(args.KeyChar)&!(args.KeyChar==8)&!(args.KeyChar==',')) {
                 args.Handled=true;
             }
-            // Once the text holds a '.', no comma is accepted.
-            if(textBox.Text.Contains(".")&args.KeyChar==',')
+            // Once the text holds a '.' or a comma, no comma is accepted.
+            if((textBox.Text.Contains(".")|textBox.Text.Contains(","))&args.KeyChar==',')
                 args.Handled=true;
             // A comma is refused when the text is one character short of MaxLength, since no digit
             // could follow it.

@@ -19,14 +19,16 @@ namespace Cliente_Saldo.Tests
             BancoTeste.CarregarConfiguracoes();
         }
 
-        private static void Sincronizar(string clientes, Action durante = null)
+        private static readonly BindingFlags naoPublico = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private static void Sincronizar(string clientes, Action durante = null, BalanceSynchronizer sincronizador = null)
         {
             BancoTeste.Executar("DELETE FROM cliente; INSERT INTO cliente VALUES " + clientes);
-            var tarefa = Task.Run(() => new BalanceSynchronizer().SyncAllAsync());
+            var tarefa = Task.Run(() => (sincronizador ?? new BalanceSynchronizer()).SyncAllAsync());
             durante?.Invoke();
             if (!tarefa.Wait(60000))
             {
-                // Erros repetem o mesmo cliente sem fim; só a parada encerra a execução.
+                // A parada encerra uma execução que não terminou.
                 AppPaths.SetStopRequested(true);
                 Assert.Fail("A sincronização não terminou em 60 s");
             }
@@ -66,29 +68,72 @@ namespace Cliente_Saldo.Tests
         [Fact]
         public void ClienteDaClasseSemConexao_NaoEAtualizado()
         {
-            Sincronizar("(1, 'Sem conexão', '11144477735', -1, false), (2, 'Com conexão', '52998224725', 1, false)");
+            Sincronizar("(1, 'Sem conexão', '11144477735', -1, false), (2, 'Com conexão', '52998224725', 1, false), " +
+                        "(3, 'Sem conexão inativo', '11222333000181', -1, true)");
 
-            Assert.Equal("false,true", BancoTeste.Situacoes());
+            Assert.Equal("false,true,true", BancoTeste.Situacoes());
         }
 
         [Fact]
-        public void Servico_OnStartSincronizaEOnStopPedeParada()
+        public void ProvedorRespondendoErro_NaoRepeteOClienteSemFim()
+        {
+            Properties.Settings.Default["UrlProvedor"] = "http://127.0.0.1:5080/outro/";
+
+            Sincronizar("(1, 'Ativo', '11144477735', 1, false)");
+
+            Assert.Equal("false", BancoTeste.Situacoes());
+        }
+
+        [Fact]
+        public void BancoIndisponivel_NaoImpedeAsProximasSincronizacoes()
+        {
+            var sincronizador = new BalanceSynchronizer();
+            AppPaths.SetDatabaseName("aet_inexistente");
+            ConexaoNqgSql.CriarConexao();
+            Assert.ThrowsAny<Exception>(() => sincronizador.SyncAllAsync().Wait());
+
+            BancoTeste.CarregarConfiguracoes();
+            Sincronizar("(1, 'Ativo', '11144477735', 1, false)", null, sincronizador);
+
+            Assert.Equal("true", BancoTeste.Situacoes());
+        }
+
+        private static Thread IniciarServico(IntegracaoService servico)
+        {
+            var worker = (Thread)typeof(IntegracaoService).GetField("workerThread", naoPublico).GetValue(servico);
+            // Em segundo plano, uma thread que não termine não segura o processo de teste.
+            worker.IsBackground = true;
+            var inicio = Task.Run(() => typeof(IntegracaoService).GetMethod("OnStart", naoPublico).Invoke(servico, new object[] { new string[0] }));
+            Assert.True(inicio.Wait(10000), "OnStart não retornou");
+            return worker;
+        }
+
+        [Fact]
+        public void Servico_OnStartSincronizaEOnStopEncerraAThread()
         {
             BancoTeste.Executar("DELETE FROM cliente; INSERT INTO cliente VALUES (1, 'Ativo', '11144477735', 1, false), (2, 'Inativo', '11222333000181', 1, true)");
             var servico = new IntegracaoService();
-            var naoPublico = BindingFlags.NonPublic | BindingFlags.Instance;
             var sincronizador = (BalanceSynchronizer)typeof(IntegracaoService).GetField("synchronizer", naoPublico).GetValue(servico);
 
-            typeof(IntegracaoService).GetMethod("OnStart", naoPublico).Invoke(servico, new object[] { new string[0] });
-            // A thread dorme três horas entre sincronizações; em segundo plano, não segura o teste.
-            ((Thread)typeof(IntegracaoService).GetField("workerThread", naoPublico).GetValue(servico)).IsBackground = true;
+            var worker = IniciarServico(servico);
             Aguardar(() => BancoTeste.Situacoes() == "true,false" && !sincronizador.isRunning);
             typeof(IntegracaoService).GetMethod("OnStop", naoPublico).Invoke(servico, null);
 
             Assert.Equal("true,false", BancoTeste.Situacoes());
-            Assert.True(AppPaths.IsStopRequested());
-            Assert.True((bool)typeof(IntegracaoService).GetField("stopping", naoPublico).GetValue(servico));
-            AppPaths.SetStopRequested(false);
+            Assert.True(worker.Join(10000), "A thread de integração não terminou após OnStop");
+        }
+
+        [Fact]
+        public void ServicoSemBanco_OnStartRetornaEOnStopEncerraAThread()
+        {
+            AppPaths.SetDatabaseName("aet_inexistente");
+            var servico = new IntegracaoService();
+
+            var worker = IniciarServico(servico);
+            Aguardar(() => (worker.ThreadState & ThreadState.WaitSleepJoin) != 0);
+            typeof(IntegracaoService).GetMethod("OnStop", naoPublico).Invoke(servico, null);
+
+            Assert.True(worker.Join(10000), "A thread de integração não terminou após OnStop");
         }
     }
 }
