@@ -61,7 +61,7 @@ namespace Cliente_Saldo
             try
             {
                 // Only sets flags. The worker reads stopping every second while it waits, so it ends
-                // within about a second, or after the sync or connection attempt in progress.
+                // within about a second, or once the connection attempt in progress returns.
                 PathConfig.AppPaths.SetStopRequested(true);
                 logger.Info(string.Format(StringTable.Get(3166), ServiceName));
                 stopping = true;
