@@ -16,26 +16,25 @@ namespace Config
         public void LoadSettingsFile()
         {
             var pegarChaveDorrinex = "";
-            var array = System.IO.File.ReadAllLines(PathConfig.AppPaths.configFilePath);
-            if (array.Length != 0)
+            var linhas = System.IO.File.ReadAllLines(PathConfig.AppPaths.configFilePath);
+            if (linhas.Length != 0)
             {
-                foreach (var linha in array)
+                foreach (var linha in linhas)
                 {
                     if (linha.Contains(StringTable.Get(0)))
                     {
                         // With no '=' in the line, IndexOf gives -1 and the increment makes it 0,
                         // so the whole line becomes the value.
-                        var posPgIgual = linha.IndexOf('=');
-                        posPgIgual++;
-                        pegarChaveDorrinex = linha.Substring(posPgIgual).Trim();
+                        var posIgual = linha.IndexOf('=');
+                        posIgual++;
+                        pegarChaveDorrinex = linha.Substring(posIgual).Trim();
                         // A marker line with an empty value is not decrypted but still ends the
                         // search.
                         if (pegarChaveDorrinex.Length > 0)
                         {
                             var chaveDescriptografada = Decrypt(pegarChaveDorrinex);
                             var pegarConfig = chaveDescriptografada.Split(',');
-                            var array2 = pegarConfig;
-                            foreach (var config in array2)
+                            foreach (var config in pegarConfig)
                             {
                                 if (config.Contains(StringTable.Get(16)))
                                 {
@@ -69,33 +68,30 @@ namespace Config
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string Decrypt(string sURL)
+        private string Decrypt(string textoCifrado)
         {
             using (var aesCryptoServiceProvider = new AesCryptoServiceProvider())
             {
                 var cryptoTransform = CreateTransform(aesCryptoServiceProvider, false);
                 // Non-Base64 input or a wrong key or padding throws out of LoadSettingsFile.
-                var byte2 = Convert.FromBase64String(sURL);
-                var array = byte2;
-                var startIndex = 0;
-                var length = byte2.Length;
-                return Encoding.UTF8.GetString(cryptoTransform.TransformFinalBlock(array, startIndex, length));
+                var bytes = Convert.FromBase64String(textoCifrado);
+                return Encoding.UTF8.GetString(cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private ICryptoTransform CreateTransform(AesCryptoServiceProvider AES, bool ENCRYPT)
+        private ICryptoTransform CreateTransform(AesCryptoServiceProvider aes, bool encrypt)
         {
             // AES-CBC with PKCS7. The key is 16 bytes (AES-128) from PBKDF2 with 65536 iterations,
             // derived again on every call. The IV is the UTF-8 bytes of iv, so it must encode to
             // exactly 16 bytes or the IV setter throws.
-            AES.Mode = CipherMode.CBC;
-            AES.Padding = PaddingMode.PKCS7;
+            aes.Mode = CipherMode.CBC;
+            aes.Padding = PaddingMode.PKCS7;
             var rfc2898DeriveBytes = new Rfc2898DeriveBytes(Encoding.UTF8.GetBytes(passphrase), Encoding.UTF8.GetBytes(salt), 65536);
             var bytes = rfc2898DeriveBytes.GetBytes(16);
-            AES.IV = Encoding.UTF8.GetBytes(iv);
-            AES.Key = bytes;
-            return !ENCRYPT ? AES.CreateDecryptor() : AES.CreateEncryptor();
+            aes.IV = Encoding.UTF8.GetBytes(iv);
+            aes.Key = bytes;
+            return encrypt ? aes.CreateEncryptor() : aes.CreateDecryptor();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
