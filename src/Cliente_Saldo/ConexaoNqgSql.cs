@@ -37,20 +37,19 @@ namespace Cliente_Saldo
 
         public static bool Conexao_Aberta()
         {
-            var result = pgDatabase.State == ConnectionState.Open;
-            return result;
+            return pgDatabase.State == ConnectionState.Open;
         }
 
         public static void Ativa_Testar_Conexao()
         {
             // Before CriarConexao, pgDatabase is null and this state read throws outside the try.
-            var flag = pgDatabase.State != ConnectionState.Open;
-            var flag2 = pgDatabase.State != ConnectionState.Executing;
+            var naoAberta = pgDatabase.State != ConnectionState.Open;
+            var naoExecutando = pgDatabase.State != ConnectionState.Executing;
             try
             {
                 // Opens only when neither Open nor Executing, so repeated calls on an open
                 // connection do nothing.
-                if (flag & flag2)
+                if (naoAberta & naoExecutando)
                 {
                     pgDatabase.Open();
                 }

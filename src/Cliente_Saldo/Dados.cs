@@ -24,11 +24,10 @@ namespace Cliente_Saldo
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal int ExecuteCommand(string cpfcnpj, bool inativar)
+        internal int ExecuteCommand(string codigo, bool ativo)
         {
-            var result = 0;
             string cmdText;
-            if (inativar)
+            if (ativo)
             {
                 cmdText = StringTable.Get(560);
             }
@@ -40,17 +39,15 @@ namespace Cliente_Saldo
             ConexaoNqgSql.Ativa_Testar_Conexao();
             using (var npgsqlCommand = new NpgsqlCommand(cmdText, ConexaoNqgSql.Conexao))
             {
-                npgsqlCommand.Parameters.AddWithValue(StringTable.Get(888), cpfcnpj);
-                result = npgsqlCommand.ExecuteNonQuery();
+                npgsqlCommand.Parameters.AddWithValue(StringTable.Get(888), codigo);
+                return npgsqlCommand.ExecuteNonQuery();
             }
-
-            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool CheckDatabaseVersion()
         {
-            var namestring = string.Empty;
+            var versao = string.Empty;
             var text = StringTable.Get(906);
             ConexaoNqgSql.Ativa_Testar_Conexao();
             using (var npgsqlCommand = new NpgsqlCommand(text, ConexaoNqgSql.Conexao))
@@ -60,7 +57,7 @@ namespace Cliente_Saldo
                 {
                     while (npgsqlDataReader.Read())
                     {
-                        namestring = npgsqlDataReader[StringTable.Get(1090)].ToString();
+                        versao = npgsqlDataReader[StringTable.Get(1090)].ToString();
                     }
                 }
 
@@ -69,19 +66,9 @@ namespace Cliente_Saldo
                 npgsqlDataReader.Close();
             }
 
-            var result = false;
             // Either marker in the returned text accepts the database.
-            if (namestring.Contains(StringTable.Get(1130)) |
-                namestring.Contains(StringTable.Get(1146)))
-            {
-                result = true;
-            }
-            else
-            {
-                result = false;
-            }
-
-            return result;
+            return versao.Contains(StringTable.Get(1130)) |
+                   versao.Contains(StringTable.Get(1146));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
