@@ -76,22 +76,20 @@ namespace Cliente_Saldo
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void executarIntegracaoDorrinex()
         {
-            // flag keeps retrying, flag2 marks connected, flag3 marks version accepted, num counts
-            // attempts.
-            var flag = true;
-            var flag2 = true;
-            var flag3 = false;
-            var num = 0;
+            var tentarNovamente = true;
+            var conectado = true;
+            var versaoAceita = false;
+            var tentativa = 0;
             // Retries without limit until a stop request.
-            while (flag && !stopping)
+            while (tentarNovamente && !stopping)
             {
-                num++;
+                tentativa++;
                 try
                 {
                     ConexaoNqgSql.CriarConexao();
                     ConexaoNqgSql.Ativa_Testar_Conexao();
-                    flag = false;
-                    flag2 = true;
+                    tentarNovamente = false;
+                    conectado = true;
                     logger.Info(StringTable.Get(3302));
                 }
                 catch
@@ -103,20 +101,20 @@ namespace Cliente_Saldo
                         Thread.Sleep(1000);
                     }
 
-                    logger.Error(StringTable.Get(3382) + num);
-                    flag = true;
-                    flag2 = false;
+                    logger.Error(StringTable.Get(3382) + tentativa);
+                    tentarNovamente = true;
+                    conectado = false;
                 }
             }
 
-            // The version check runs only after a successful connection. If it throws, flag3 stays
-            // false.
-            if (flag2)
+            // The version check runs only after a successful connection. If it throws, versaoAceita
+            // stays false.
+            if (conectado)
             {
                 try
                 {
                     var dados = new Dados();
-                    flag3 = dados.CheckDatabaseVersion();
+                    versaoAceita = dados.CheckDatabaseVersion();
                 }
                 catch (Exception ex)
                 {
@@ -124,7 +122,7 @@ namespace Cliente_Saldo
                 }
             }
 
-            if (flag3)
+            if (versaoAceita)
             {
                 logger.Info(StringTable.Get(3530));
                 // A stop requested during the connection or version check is kept.
@@ -151,9 +149,9 @@ namespace Cliente_Saldo
                         {
                             synchronizer.SyncAllAsync();
                         }
-                        catch (Exception ex2)
+                        catch (Exception ex)
                         {
-                            logger.Error(CommonExtensions.AppendExceptionDetails(ex2, StringTable.Get(3764)));
+                            logger.Error(CommonExtensions.AppendExceptionDetails(ex, StringTable.Get(3764)));
                         }
                     }
 
