@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using CustomerBalanceSync;
 using PathConfig;
 using ErrorFormatting;
 
@@ -30,10 +29,8 @@ namespace CustomerBalanceSync
             logger = LogManager.GetCurrentClassLogger();
         }
 
-        public
-
-        BalanceSynchronizer() {
-            
+        public BalanceSynchronizer()
+        {
             this.customerStatus = "";
             dados = new Dados();
             customers = new List<Cliente_TO>();
@@ -99,18 +96,17 @@ namespace CustomerBalanceSync
                 try
                 {
                     /// Usa o cnpj do cliente do AET para fazer a consulta / pesquisa do status do cliente
-                    string retToken = await CheckCustomerStatusAsync();
-                    // This value is the customer status, not the token. It is blank when the
-                    // returned status field is empty or when a database update failed and cleared
-                    // it.
-                    if (retToken.IsBlank())
+                    string status = await CheckCustomerStatusAsync();
+                    // It is blank when the returned status field is empty or when a database
+                    // update failed and cleared it.
+                    if (status.IsBlank())
                     {
                         logger.Error("Erro ao obter Token do servidor do DorriNex. Verifique o Login e Senha do cliente em cliente_provedor");
                         // Decrementing i cancels the loop's i++, so the same customer is tried
                         // again on the next pass, with a new token request, up to three attempts.
                         i--;
                     }
-                    else if (retToken.ToUpper().Contains("ERRO"))
+                    else if (status.ToUpper().Contains("ERRO"))
                     {
                         logger.Info("Token não contem valor valido");
                         accessToken = "";
@@ -174,7 +170,7 @@ namespace CustomerBalanceSync
             // Pega o token do JObject e guarda no campo do token.
             accessToken = newJObjResult["accessToken"].ToString();
             // Only "null" or "***" is written, never the token text.
-            logger.Trace("wsgtAymmybF4eJzaG7o.waoGZ339zNV = " + (this.accessToken == null ? "null" : "***"));
+            logger.Trace("accessToken = " + (this.accessToken == null ? "null" : "***"));
 
             if (accessToken != null)
             {
@@ -299,10 +295,9 @@ namespace CustomerBalanceSync
                 HttpResponseMessage response = await httpClient.PostAsync(uriBase, new FormUrlEncodedContent(formContentToken));
 
                 // 5. Obtem o resultado da requisição
-                string result = await response.Content.ReadAsStringAsync();
                 // The body is returned whatever the HTTP status code, so error responses also
                 // reach the JSON parsing in CheckCustomerStatusAsync.
-                return result;
+                return await response.Content.ReadAsStringAsync();
             }
         }
 
@@ -328,13 +323,9 @@ namespace CustomerBalanceSync
                 HttpResponseMessage response = await httpClient.PostAsync(uriBase, new FormUrlEncodedContent(formContentClientes));
 
                 // 6. Obtem o resultado da requisição
-                HttpResponseMessage responseClientes = response;
-
                 // As with the token request, the body is returned regardless of the HTTP status
                 // code.
-                string glbClientes = await responseClientes.Content.ReadAsStringAsync();
-                string clientes = glbClientes;
-                return clientes;
+                return await response.Content.ReadAsStringAsync();
             }
         }
     }
