@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace ErrorFormatting
@@ -181,7 +180,7 @@ namespace ErrorFormatting
         /// message variable is unchanged.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string AppendExceptionDetails(this Exception ex,string message) {message+="\r\nErro: "+ex.Message+"\r\nDetalhes: "+(ex.InnerException!=null?ex.InnerException.Message:"Sem detalhes")+"\r\nSource: "+(ex.Source??"Sem dados")+"\r\nStackTrace: "+(ex.StackTrace??"Sem rastreado")+"\r\nTargetSite: "+(ex.TargetSite!=(MethodBase)null ?ex.TargetSite?.ToString():"Sem valor");return message;}
+        public static string AppendExceptionDetails(this Exception ex,string message) {message+="\r\nErro: "+ex.Message+"\r\nDetalhes: "+(ex.InnerException!=null?ex.InnerException.Message:"Sem detalhes")+"\r\nSource: "+(ex.Source??"Sem dados")+"\r\nStackTrace: "+(ex.StackTrace??"Sem rastreado")+"\r\nTargetSite: "+(ex.TargetSite!=null?ex.TargetSite.ToString():"Sem valor");return message;}
 
         /// <summary>
         /// Método de extensão para converter um valor booleano em SIM/Nao
@@ -200,7 +199,7 @@ namespace ErrorFormatting
         /// </summary>
         /// <param name="value">Valor do CPF</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsValidElevenDigitId(this string value) {
+        public static bool IsValidCpf(this string value) {
             // CPF check digits: each of the first nine digits is weighted 10 down to 2 and the sum
             // is taken mod 11. A remainder below 2 gives 0, otherwise the digit is 11 minus it.
             // For 111.444.777 the sum is 162 and 162 % 11 = 8, so the first digit is 3. Repeating
@@ -247,7 +246,7 @@ namespace ErrorFormatting
         /// </summary>
         /// <param name="value">Valor do CNPJ</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool IsValidFourteenDigitId(this string value) {
+        public static bool IsValidCnpj(this string value) {
             if(value.IsBlank())
                 return false;
 
