@@ -174,7 +174,7 @@ namespace ClienteSaldoLauncher
                             logger.Info("Serviço instalado");
                             break;
                         case "uninstall":
-                            ManagedInstallerClass.InstallHelper((new[] { "/u", System.Reflection.Assembly.GetExecutingAssembly().Location }));
+                            ManagedInstallerClass.InstallHelper(new[] { "/u", System.Reflection.Assembly.GetExecutingAssembly().Location });
                             logger.Info("Serviço desinstalado");
                             break;
 

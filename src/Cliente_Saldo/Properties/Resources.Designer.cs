@@ -59,9 +59,11 @@ namespace Cliente_Saldo.Properties {
         /// <summary>
         ///   Pesquisa um recurso localizado do tipo System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap LoadSecondBitmap() {
-            object obj = ResourceManager.GetObject("Sem_acesso", resourceCulture);
-            return ((System.Drawing.Bitmap)(obj));
+        internal static System.Drawing.Bitmap Sem_acesso {
+            get {
+                object obj = ResourceManager.GetObject("Sem_acesso", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
         }
     }
 }
